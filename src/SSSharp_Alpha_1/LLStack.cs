@@ -1,0 +1,6 @@
+namespace BrasaTor
+{
+  public class LLStack
+  {
+  }            
+}
