@@ -711,6 +711,8 @@ namespace BrasaTor
 	    {
 			if (m_waitfunc != null)
 				m_waitfunc (this, m_waituser, WAIT_TERM);
+			m_waitfunc = null;
+			m_waituser = null;
 	    }
 
 		public void MoveToEnd()

@@ -13,6 +13,24 @@ namespace BrasaTor {
         Token m_lookahead;
         Token m_lookahead2;
 
+        public Parser(State S, Inputter inputter)
+        {
+            m_S = S;
+            m_L = new Lexer(S, this, inputter);
+            m_ids = new PrilaRoVector();
+            m_breakstack = new PrilaRoStack();
+            m_contstack = new PrilaRoStack();
+            m_lookahead2 = new Token("");
+
+            //the host functions added before the script
+            for(int i=0; i<m_S.m_funcs.Size(); i++)
+            {
+                Identifier id = (Identifier)m_ids[AddID(((Function)m_S.m_funcs[i]).name)];
+                id.type = ID_TYPE.ID_FUNC;
+                id.id = i;
+            }
+        }
+
         public void NextTok()
         {
             if(m_lookahead2.type==-2)
@@ -342,6 +360,7 @@ namespace BrasaTor {
                     m_S.Error(line, "Ran out of variables!");
 
                 AddOpcode((int)Op.POSTORE,line,id.id);
+                AddOpcode((int)Op.POP,line,0);
 
                 if(m_lookahead.type==(int)Tok.SEMICOLON)
                 {

@@ -261,8 +261,20 @@ namespace BrasaTor
                 
                 private int ReadOctConst()
                 {
-                        string num = "0";
+                        //performs a transform of 0777 to its decimal equivalent
+                        string num = "";
 
+                        while( true )
+                        {
+                                num += (char)m_char;
+                                if( m_char2 < '0' || m_char2 > '7' )
+                                {
+                                        break;
+                                }
+                                NextChar();
+                        }
+                        // transform
+                        num = "" + Convert.ToInt32( num, 8 );
                         return m_S.AddConst( num );
                 }
         

@@ -37,55 +37,60 @@ namespace BrasaTor
 
     public static BinaryOp[,] BINARY_OPS =
     {
-	{ new BinaryOp( TOKENS.TK_LOR,	   0 ),
-	  new BinaryOp( TOKENS.TK_LAND,	   1 ),
-	  new BinaryOp( TOKENS.TK_LESS,    2 ),
-	  new BinaryOp( TOKENS.TK_GREAT,   3 ) },
+	{ new BinaryOp( TOKENS.TK_LOR,     Opcodes.OP_LOR ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ) },
 
-	{ new BinaryOp( TOKENS.TK_OR,	   0 ),
-	  new BinaryOp( TOKENS.TK_AND,	   1 ),
-	  new BinaryOp( TOKENS.TK_LEQUAL,  2 ),
-	  new BinaryOp( TOKENS.TK_GEQUAL,  3 ) },
+	{ new BinaryOp( TOKENS.TK_LAND,    Opcodes.OP_LAND ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ) },
 
-	{ new BinaryOp( TOKENS.TK_XOR,	   0 ),
-	  new BinaryOp( TOKENS.TK_EQUAL,   1 ),
-	  new BinaryOp( TOKENS.TK_ADD,	   2 ),
-	  new BinaryOp( TOKENS.TK_SUB,	   3 ) },
+	{ new BinaryOp( TOKENS.TK_BOR,     Opcodes.OP_OR ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ) },
 
-        { new BinaryOp( TOKENS.TK_NOTEQUAL,0 ),
-	  new BinaryOp( TOKENS.TK_SHL,	   0 ),
-	  new BinaryOp( TOKENS.TK_MUL,	   0 ),
-	  new BinaryOp( TOKENS.TK_DIV,	   0 ) },
+	{ new BinaryOp( TOKENS.TK_BXOR,    Opcodes.OP_XOR ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ) },
 
-        { new BinaryOp( 0,		   0 ),
-	  new BinaryOp( TOKENS.TK_SHR,	   0 ),
-	  new BinaryOp( 0,		   0 ),
-	  new BinaryOp( TOKENS.TK_MOD,	   0 ) },
+	{ new BinaryOp( TOKENS.TK_BAND,    Opcodes.OP_AND ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ) },
 
-	{ new BinaryOp( 0,		   0 ), 	//no tokens on this row
-	  new BinaryOp( 0,		   0 ),
-	  new BinaryOp( 0,		   0 ),
-          new BinaryOp( 0,		   0 ) },
+	{ new BinaryOp( TOKENS.TK_EQUAL,   Opcodes.OP_EQUAL ),
+	  new BinaryOp( TOKENS.TK_NOTEQUAL, Opcodes.OP_NE ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ) },
 
-	{ new BinaryOp( 0,		   0 ),
-	  new BinaryOp( 0,		   0 ),
-	  new BinaryOp( 0,		   0 ),
-	  new BinaryOp( TOKENS.TK_CAT,	   0 ) },
+	{ new BinaryOp( TOKENS.TK_LESS,    Opcodes.OP_LT ),
+	  new BinaryOp( TOKENS.TK_GREAT,   Opcodes.OP_GT ),
+	  new BinaryOp( TOKENS.TK_LEEQUAL, Opcodes.OP_LE ),
+	  new BinaryOp( TOKENS.TK_GREQUAL, Opcodes.OP_GE ) },
 
-	{ new BinaryOp( 0,		   0 ),
-	  new BinaryOp( 0,		   0 ),
-	  new BinaryOp( TOKENS.TK_BXOR,	   0 ),
-	  new BinaryOp( TOKENS.TK_LE,	   0 ) },
+	{ new BinaryOp( TOKENS.TK_CAT,     Opcodes.OP_CAT ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ) },
 
-	{ new BinaryOp( 0,		   0 ),
-	  new BinaryOp( 0,		   0 ),
-	  new BinaryOp( TOKENS.TK_BOR,	   0 ),
-	  new BinaryOp( TOKENS.TK_GE,	   0 ) },
+	{ new BinaryOp( TOKENS.TK_SHL,     Opcodes.OP_SHL ),
+	  new BinaryOp( TOKENS.TK_SHR,     Opcodes.OP_SHR ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ) },
 
-	{ new BinaryOp( 0,		   0 ), 	//no tokens
-	  new BinaryOp( 0,		   0 ),
-	  new BinaryOp( TOKENS.TK_BAND,    0 ),
-	  new BinaryOp( 0,		   0 ) }
+	{ new BinaryOp( TOKENS.TK_ADD,     Opcodes.OP_ADD ),
+	  new BinaryOp( TOKENS.TK_SUB,     Opcodes.OP_SUB ),
+	  new BinaryOp( 0,                 0 ),
+	  new BinaryOp( 0,                 0 ) },
+
+	{ new BinaryOp( TOKENS.TK_MUL,     Opcodes.OP_MUL ),
+	  new BinaryOp( TOKENS.TK_DIV,     Opcodes.OP_DIV ),
+	  new BinaryOp( TOKENS.TK_MOD,     Opcodes.OP_MOD ),
+	  new BinaryOp( 0,                 0 ) }
     };
   }
 }
