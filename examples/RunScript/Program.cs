@@ -50,12 +50,6 @@ namespace RunScript
 
     public static int Main( string[] args )
     {
-      if ( args.Length != 1 )
-      {
-        Console.Error.WriteLine( "usage: RunScript FILE" );
-        return 2;
-      }
-
       State s = new State();
       s.AddFunc( "print", Print, 0, PARAM_LIMIT.PARAMS_MIN, null );
       if ( s.Create( new FileInputter( args[0] ), new ConsoleOutputter(), null ) == 0 )
