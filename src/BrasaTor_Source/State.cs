@@ -100,7 +100,7 @@ namespace BrasaTor
 				return 0;
 
 			string tmpstr = name;
-			tmpstr.ToLower();
+			tmpstr = tmpstr.ToLower();
 			
 			Function newfunc = new Function();
 			newfunc.name = tmpstr;
@@ -162,7 +162,7 @@ namespace BrasaTor
 					case (int)OPCODES.OP_NOT:
 						Value tmp0 = (Value) m_stack.Top();
 						sa = tmp0.GetNum();
-						m_stack.Top(new Value((sa > 0) ? 0.0f : 1.0f));
+						m_stack.Top(new Value((sa != 0) ? 0.0f : 1.0f));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_POS:
@@ -414,7 +414,7 @@ namespace BrasaTor
 						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
                       
-						if (sa > 0.0f)
+						if (sa != 0.0f)
 							m_currcode = (uint)((int)m_labels[op.val]);
 						else
 							m_currcode++;
@@ -525,7 +525,7 @@ namespace BrasaTor
 			// find the function by that name
 			for (int i = 0; i < m_funcs.Size(); i++)
 			{
-				if (String.Compare(((Function)m_funcs[i]).name, name) == 0)
+				if (String.Compare(((Function)m_funcs[i]).name, name.ToLower()) == 0)
 				{
 					InternalRewind (lparams);
 					m_currcode = (uint)(m_opcodes.Size()-2);

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 namespace BrasaTor
 {
@@ -12,6 +13,7 @@ namespace BrasaTor
 		private void Init()
 		{
 			m_num = 0.0f;
+			m_str = "";
 			m_strok = m_numok = m_isnumok = true;
 		}
 
@@ -56,7 +58,7 @@ namespace BrasaTor
 
 		private void CalcStrFromNum()
 		{
-			m_str = "" + m_num;
+			m_str = m_num.ToString(CultureInfo.InvariantCulture);
 			m_strok = true;
 		}
 
@@ -64,10 +66,11 @@ namespace BrasaTor
 		{
 			try
 			{
-				m_num = Single.Parse(m_str);
+				m_num = Single.Parse(m_str, CultureInfo.InvariantCulture);
 			}
 			catch
 			{
+				m_num = 0.0f;
 			}
 			m_numok = true;
 		}

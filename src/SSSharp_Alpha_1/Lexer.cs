@@ -295,7 +295,7 @@ namespace BrasaTor
 
                                 NextChar();
 			}
-                        str.ToLower();
+                        str = str.ToLower();
                         
                         int hash = Globals.Hash( str );
                         // test if this is a keyword
@@ -551,7 +551,7 @@ namespace BrasaTor
                                                         NextChar();
                                                         return new Token( TOKENS.TK_CONST, ReadOctConst() );
                                                 }
-                                                return new Token( TOKENS.TK_CONST, 1 );
+                                                return new Token( TOKENS.TK_CONST, ReadDecConst() );
                                         }
                                         case '1':
                                         case '2':

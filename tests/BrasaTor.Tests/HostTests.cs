@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Threading;
 using HatTimer;
 using RunScript;
@@ -23,9 +24,9 @@ namespace BrasaTor.Tests
             LineOutputter output = new LineOutputter();
             State s = new State();
             s.AddFunc("print", Program.Print, 0, PARAM_LIMIT.PARAMS_MIN, null);
-            s.AddFunc("sum", Sum, 3, PARAM_LIMIT.PARAMS_MAX, 10f);
+            s.AddFunc("Sum", Sum, 3, PARAM_LIMIT.PARAMS_MAX, 10f);
             s.AddFunc("fail", (st, n, u) => 0, 1, PARAM_LIMIT.PARAMS_EXACT, null);
-            Assert.Equal(1, s.Create(new StringInputter("print(sum(1, 2), \" \", sum());\nfail(1);\nprint(\"after\");"), output, null));
+            Assert.Equal(1, s.Create(new StringInputter("print(sum(1, 2), \" \", Sum());\nfail(1);\nprint(\"after\");"), output, null));
             while (s.Step(100) != 0)
             {
             }
@@ -49,13 +50,13 @@ namespace BrasaTor.Tests
         [Fact]
         public void TheHostCallsAScriptFunction()
         {
-            State s = Script.Compile("function add(a, b) { var c = a . b; return c + 1; }", new LineOutputter());
+            State s = Script.Compile("function Add(a, b) { var c = a . b; return c + 1; }", new LineOutputter());
             while (s.Step(100) != 0)
             {
             }
             s.Push(new Value("1"));
             s.Push(new Value("2"));
-            Assert.Equal(1, s.CallFunc("add", 2));
+            Assert.Equal(1, s.CallFunc("ADD", 2));
             while (s.Step(100) != 0)
             {
             }
@@ -155,6 +156,22 @@ namespace BrasaTor.Tests
             v.SetStr("7");
             Assert.Equal(7f, v.GetNum());
             Assert.True(v.IsEqual(new Value(7f)));
+            v.SetStr("abc");
+            Assert.Equal(0f, v.GetNum());
+            Assert.True(new Value().IsEqual(new Value()));
+
+            // numbers read and write with a period whatever the culture
+            CultureInfo saved = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(12.5f, new Value("12.5").GetNum());
+                Assert.Equal("2.5", new Value(2.5f).GetStr());
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = saved;
+            }
         }
 
         [Fact]

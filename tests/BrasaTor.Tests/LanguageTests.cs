@@ -56,6 +56,9 @@ namespace BrasaTor.Tests
                 "exit;\n" +
                 "print(\"after exit\");";
             Assert.Equal(new List<string> { "if 213012 1 7" }, Script.Run(source));
+            // a negative number is true, as for if, && and ||
+            Assert.Equal(new List<string> { "-2-10 0" }, Script.Run(
+                "var i = 0 - 3, s = \"\";\ndo { i++; s .= i; } while (i);\nprint(s, \" \", !(0 - 1));"));
 
             State s = Script.Compile("var a = 1;", new LineOutputter());
             Assert.Equal(1, s.Step(1));
@@ -66,8 +69,8 @@ namespace BrasaTor.Tests
         [Fact]
         public void ConstantsAndComments()
         {
-            Assert.Equal(new List<string> { "31 15 511 0 2.5 0", "a\tb\"c'AA" }, Script.Run(
-                "# hash comment\nprint(0x1F, \" \", 017, // slash comment\n \" \", 0777, \" \", 00, \" \", 2.5, \" \", 0);\n" +
+            Assert.Equal(new List<string> { "31 15 511 0 2.5 0 0.5", "a\tb\"c'AA" }, Script.Run(
+                "# hash comment\nprint(0x1F, \" \", 017, // slash comment\n \" \", 0777, \" \", 00, \" \", 2.5, \" \", 0, \" \", 0.5);\n" +
                 "/* star\n comment */ print('a\\tb\"c', \"'\\x41\\101\");"));
         }
 
