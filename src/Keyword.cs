@@ -12,7 +12,10 @@ namespace BrasaTor
     }
 
 		//tokens of the reserved words, the block between TK_SHREQUAL and TK_ID
-		public static int[] KEYWORD_TOKENS = {278, 279, 280, 281, 282, 283,
-				284, 285, 286, 287, 288, 289};
+		public static int[] KEYWORD_TOKENS = {(int)TOKEN_ENUM.TK_IF, (int)TOKEN_ENUM.TK_ELSE,
+				(int)TOKEN_ENUM.TK_FOR, (int)TOKEN_ENUM.TK_WHILE, (int)TOKEN_ENUM.TK_DO,
+				(int)TOKEN_ENUM.TK_CONTINUE, (int)TOKEN_ENUM.TK_BREAK, (int)TOKEN_ENUM.TK_FUNC,
+				(int)TOKEN_ENUM.TK_RETURN, (int)TOKEN_ENUM.TK_VAR, (int)TOKEN_ENUM.TK_PROTOTYPE,
+				(int)TOKEN_ENUM.TK_EXIT};
   };
 }

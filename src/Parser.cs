@@ -33,7 +33,7 @@ namespace BrasaTor {
 
         public void NextTok()
         {
-            if(m_lookahead2.type==-2)
+            if(m_lookahead2.type==Globals.UNKNOWN)
             {
                 m_lookahead = m_L.GetTokWrapper();
                 m_lookahead2 = m_L.GetTokWrapper();
@@ -335,7 +335,7 @@ namespace BrasaTor {
                 int varit = m_lookahead.id;
                 Identifier id = (Identifier)m_ids[varit];
                 int line = m_lookahead.line;
-                if(id.type!=0)
+                if(id.type!=ID_TYPE.ID_UNDEF)
                     m_S.Error(line,id.name+" already declared");
 
                 Match((int)Tok.ID);
@@ -347,7 +347,7 @@ namespace BrasaTor {
                 }
                 else
                 {
-                    AddOpcode((int)Op.INT,line,0);
+                    AddOpcode((int)Op.INT,line,State.NULL_CONST_ID);
                 }
 
 
@@ -390,7 +390,7 @@ namespace BrasaTor {
                 Match((int)Tok.ID);
             int funcit = m_lookahead.id;
             Identifier id = (Identifier)m_ids[funcit];
-            if(id.type!=0 && id.type!=ID_TYPE.ID_PROTO)
+            if(id.type!=ID_TYPE.ID_UNDEF && id.type!=ID_TYPE.ID_PROTO)
                 m_S.Error(m_lookahead.line,id.name+" already declared");
 
             bool proto_avail=(id.type==ID_TYPE.ID_PROTO);
@@ -423,7 +423,7 @@ namespace BrasaTor {
 
                     int varit = m_lookahead.id;
                     id = (Identifier)m_ids[varit];
-                    if(id.type!=0)
+                    if(id.type!=ID_TYPE.ID_UNDEF)
                         m_S.Error(m_lookahead.line,id.name+" already declared");
                     id.type = ID_TYPE.ID_VAR;
                     id.scope = m_scope;
@@ -456,7 +456,7 @@ namespace BrasaTor {
             {
                 nid = m_S.AddPrilaRoScriptFunc(fname, lparams, (uint)l_body, true);
                 if(nid==-1)
-                    m_S.Error(line, "Can't add '"+fname+"' - Reached "+65536u+"-function limit");
+                    m_S.Error(line, "Can't add '"+fname+"' - Reached "+Function.MAX_FUNCS+"-function limit");
 
                 id = (Identifier)m_ids[funcit];
                 id.id = nid;
@@ -475,7 +475,7 @@ namespace BrasaTor {
             CompoundStmt();
             m_infunc = false;
 
-            AddOpcode((int)Op.INT,line,0);
+            AddOpcode((int)Op.INT,line,State.NULL_CONST_ID);
             AddOpcode((int)Op.RET,line,0);
 
             ScopeDown();
@@ -499,7 +499,7 @@ namespace BrasaTor {
 
             int protoit = m_lookahead.id;
             Identifier id = (Identifier)m_ids[protoit];
-            if(id.type!=0)
+            if(id.type!=ID_TYPE.ID_UNDEF)
                 m_S.Error(m_lookahead.line,id.name+" already declared");
 
             id.type = ID_TYPE.ID_PROTO;
@@ -518,7 +518,7 @@ namespace BrasaTor {
                 {
                     if(m_lookahead.type!=(int)Tok.ID) Match((int)Tok.ID);
                     Identifier tid = (Identifier)m_ids[m_lookahead.id];
-                    if(tid.type!=0)
+                    if(tid.type!=ID_TYPE.ID_UNDEF)
                         m_S.Error(m_lookahead.line,tid.name+" already declared");
                     Match((int)Tok.ID);
                     lparams++;
@@ -532,7 +532,7 @@ namespace BrasaTor {
 
             int nid = m_S.AddPrilaRoScriptFunc(fname, lparams, 0, false);
             if(nid==-1)
-                m_S.Error(line, "Can't add '"+fname+"' - Reached "+65536u+"-function limit");
+                m_S.Error(line, "Can't add '"+fname+"' - Reached "+Function.MAX_FUNCS+"-function limit");
 
             id = (Identifier)m_ids[protoit];
             id.id = nid;
@@ -553,7 +553,7 @@ namespace BrasaTor {
             Match((int)Tok.RETURN);
             if(m_lookahead.type==(int)Tok.SEMICOLON)
             {
-                AddOpcode((int)Op.INT,m_lookahead.line,0);
+                AddOpcode((int)Op.INT,m_lookahead.line,State.NULL_CONST_ID);
             }
             else
             {

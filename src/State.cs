@@ -90,7 +90,7 @@ namespace BrasaTor
 	    
 	    public int AddFunc(string name, Function.FUNC func, int lparams, PARAM_LIMIT limittype, Object user)
 		{
-			if (m_funcs.Size() >= 0x10000)
+			if (m_funcs.Size() >= Function.MAX_FUNCS)
 				return 0;
 				
 			if (func == null ||
@@ -630,7 +630,7 @@ namespace BrasaTor
 		public int AddPrilaRoScriptFunc (string name, int lparams, uint calllabel, bool baked)
 		{
 			// check for max functions
-			if (m_funcs.Size() >= 0x10000)
+			if (m_funcs.Size() >= Function.MAX_FUNCS)
 				return -1;
   
 			// make a new function structure

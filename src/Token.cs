@@ -24,7 +24,7 @@ namespace BrasaTor
         public Token(string def)
 		{
 			// default
-			type = -2;
+			type = Globals.UNKNOWN;
 			id = 0;
 			line = 0;
 		}
