@@ -16,17 +16,17 @@ namespace BrasaTor
 
     public static uint MakeWord( uint low, uint high )
     {
-      return ( ( low ) & 0xffff ) | ( ( ( high ) & 0xffff ) << 16 );
+      return ( low & 0xffff ) | ( ( high & 0xffff ) << 16 );
     }
 
     public static uint HighWord( uint word )
     {
-      return (uint)( ( ( word ) & 0xffff0000 ) >> 16 );
+      return ( word & 0xffff0000 ) >> 16;
     }
 
     public static uint LowWord( uint word )
     {
-      return (uint)( ( word ) & 0x0000ffff );
+      return word & 0x0000ffff;
     }
 
     public delegate int FUNC( State s, int i, object obj );

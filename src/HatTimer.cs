@@ -48,7 +48,7 @@ namespace HatTimer
       QueryPerformanceCounter( out stopTime );
       lastFrameTime = TimeElapsed;
 
-      if ( ( ( double )( stopTime - avStartTime ) / frequency ) >= ( ( double )1.0 ) )
+      if ( ( ( double )( stopTime - avStartTime ) / frequency ) >= 1.0 )
       {
         averageFrameTime = lastFrameTime;
         avStartTime = stopTime;

@@ -213,8 +213,6 @@ namespace BrasaTor
                         string num = "";
                         bool seenfp = false; //floating point
 
-                        uint radix = 0;
-
                         while( true ) 
                         {
                                 if( m_char == '.' )
@@ -228,7 +226,6 @@ namespace BrasaTor
 
                                 num += (char)m_char;
 
-                               ++radix;
                                 // Peek at next char. If it is neither 0..9 nor '.' then break the loop
                                 if( ( m_char2 < '0' || m_char2 > '9' ) && m_char2 != '.' )
                                         break;
@@ -563,8 +560,7 @@ namespace BrasaTor
                                         case '8': 
                                         case '9': 
                                         {       
-                                                Int32 retval = ReadDecConst();
-                                                return new Token( TOKENS.TK_CONST, retval );
+                                                return new Token( TOKENS.TK_CONST, ReadDecConst() );
                                         }
 
                                         default:

@@ -72,7 +72,7 @@ namespace BrasaTor {
             new_id.name = buf;
             new_id.hash = hash;
             new_id.type = ID_TYPE.ID_UNDEF;
-            return m_ids.PushBack((Object)new_id);
+            return m_ids.PushBack(new_id);
         }
 
         public void ScopeUp() { m_scope++; }
@@ -189,8 +189,8 @@ namespace BrasaTor {
             int l_top = m_S.RegLabel();
             int l_out = m_S.RegLabel();
             int line = m_lookahead.line;
-            m_breakstack.Push((Object)l_out);
-            m_contstack.Push((Object)l_top);
+            m_breakstack.Push(l_out);
+            m_contstack.Push(l_top);
 
             Match((int)Tok.WHILE);
             Match((int)Tok.OPENPAREN);
@@ -218,8 +218,8 @@ namespace BrasaTor {
 
             int line = m_lookahead.line;
 
-            m_breakstack.Push((Object)l_out);
-            m_contstack.Push((Object)l_cond);
+            m_breakstack.Push(l_out);
+            m_contstack.Push(l_cond);
 
             Match((int)Tok.DO);
 
@@ -267,8 +267,8 @@ namespace BrasaTor {
             m_S.SetLabel(l_top, AddOpcode((int)Op.NOP,line,0));
 
 
-            m_breakstack.Push((Object)l_out);
-            m_contstack.Push((Object)l_mod);
+            m_breakstack.Push(l_out);
+            m_contstack.Push(l_mod);
 
             if(m_lookahead.type!=(int)Tok.SEMICOLON)  //if there's anything to test...
             {
@@ -805,7 +805,7 @@ namespace BrasaTor {
                         )
                         m_S.Error(sourceline,fdef.name+"() doesn't take "+lparams+" parameters");
 
-                    AddOpcode((int)Op.CALL,sourceline,(int)BrasaTor.Function.MakeWord((uint)varnum,(uint)lparams));
+                    AddOpcode((int)Op.CALL,sourceline,(int)Function.MakeWord((uint)varnum,(uint)lparams));
                 }
                 else
                 {

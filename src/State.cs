@@ -99,11 +99,8 @@ namespace BrasaTor
 				limittype > PARAM_LIMIT.PARAMS_EXACT)
 				return 0;
 
-			string tmpstr = name;
-			tmpstr = tmpstr.ToLower();
-			
 			Function newfunc = new Function();
-			newfunc.name = tmpstr;
+			newfunc.name = name.ToLower();
 			newfunc.type = (int)FUNC_TYPE.FUNC_C;
 			newfunc.lparams = lparams;
 			newfunc.limittype = limittype;
@@ -160,78 +157,67 @@ namespace BrasaTor
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_NOT:
-						Value tmp0 = (Value) m_stack.Top();
-						sa = tmp0.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value((sa != 0) ? 0.0f : 1.0f));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_POS:
-						Value tmp1 = (Value) m_stack.Top();
-						sa = tmp1.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value(Math.Abs(sa)));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_NEG:
-						Value tmp2 = (Value) m_stack.Top();
-						sa = tmp2.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value(-sa));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_COMP:
-						Value tmp3 = (Value) m_stack.Top();
-						sa = tmp3.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value((float )~((int)sa)));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_INC:
-						Value tmp4 = (Value) m_stack.Top();
-						sa = tmp4.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value(sa + 1.0f));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_DEC:
-						Value tmp5 = (Value) m_stack.Top();
-						sa = tmp5.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value(sa - 1.0f));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_ADD:
 						sb = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
-						Value tmp6 = (Value) m_stack.Top();
-						sa = tmp6.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value(sa + sb));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_SUB:
 						sb = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
-						Value tmp7 = (Value) m_stack.Top();
-						sa = tmp7.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value(sa - sb));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_MUL:
 						sb = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
-						Value tmp8 = (Value) m_stack.Top();
-						sa = tmp8.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value(sa * sb));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_SHL:
 						sb = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
-						Value tmp11 = (Value) m_stack.Top();
-						sa = tmp11.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value((float)((int)sa << (int)sb)));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_SHR:
 						sb = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
-						Value tmp12 = (Value) m_stack.Top();
-						sa = tmp12.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value((float)((int)sa >> (int)sb)));
 						m_currcode++;
 						break;
@@ -246,72 +232,63 @@ namespace BrasaTor
 					case (int)OPCODES.OP_AND:
 						sb = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
-						Value tmp13 = (Value) m_stack.Top();
-						sa = tmp13.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value((float)((int)sa & (int)sb)));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_OR:
 						sb = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
-						Value tmp14 = (Value) m_stack.Top();
-						sa = tmp14.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value((float)((int)sa | (int)sb)));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_XOR:
 						sb = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
-						Value tmp15 = (Value) m_stack.Top();
-						sa = tmp15.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value((float)((int)sa ^ (int)sb)));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_LAND:
 						sb = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
-						Value tmp16 = (Value) m_stack.Top();
-						sa = tmp16.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value((float)((sa != 0.0f && sb != 0.0f) ? 1 : 0)));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_LOR:
 						sb = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
-						Value tmp17 = (Value) m_stack.Top();
-						sa = tmp17.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value((float)((sa == 0.0f && sb == 0.0f) ? 0 : 1)));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_LT:
 						sb = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
-						Value tmp18 = (Value) m_stack.Top();
-						sa = tmp18.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value((float)(sa < sb? 1 : 0)));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_GT:
 						sb = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
-						Value tmp19 = (Value) m_stack.Top();
-						sa = tmp19.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value((float)(sa > sb? 1 : 0)));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_LE:
 						sb = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
-						Value tmp20 = (Value) m_stack.Top();
-						sa = tmp20.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value((float)(sa <= sb? 1 : 0)));
 						m_currcode++;
 						break;
 					case (int)OPCODES.OP_GE:
 						sb = ((Value)m_stack.Top()).GetNum();
 						m_stack.Pop();
-						Value tmp21 = (Value) m_stack.Top();
-						sa = tmp21.GetNum();
+						sa = ((Value)m_stack.Top()).GetNum();
 						m_stack.Top(new Value((float)(sa >= sb? 1 : 0)));
 						m_currcode++;
 						break;
