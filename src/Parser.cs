@@ -347,7 +347,7 @@ namespace BrasaTor {
                 }
                 else
                 {
-                    AddOpcode((int)Op.INT,line,State.NULL_CONST_ID);
+                    AddOpcode((int)Op.CONST,line,State.NULL_CONST_ID);
                 }
 
 
@@ -475,7 +475,7 @@ namespace BrasaTor {
             CompoundStmt();
             m_infunc = false;
 
-            AddOpcode((int)Op.INT,line,State.NULL_CONST_ID);
+            AddOpcode((int)Op.CONST,line,State.NULL_CONST_ID);
             AddOpcode((int)Op.RET,line,0);
 
             ScopeDown();
@@ -553,7 +553,7 @@ namespace BrasaTor {
             Match((int)Tok.RETURN);
             if(m_lookahead.type==(int)Tok.SEMICOLON)
             {
-                AddOpcode((int)Op.INT,m_lookahead.line,State.NULL_CONST_ID);
+                AddOpcode((int)Op.CONST,m_lookahead.line,State.NULL_CONST_ID);
             }
             else
             {
@@ -689,7 +689,7 @@ namespace BrasaTor {
             switch(m_lookahead.type)
             {
                 case (int)Tok.NOT:
-                    opcode = (int)Op.NEQL0;
+                    opcode = (int)Op.NOT;
                     break;
                 case (int)Tok.ADD:
                     opcode = (int)Op.UNP;
@@ -813,10 +813,10 @@ namespace BrasaTor {
                     Match((int)Tok.ID);
                 }
             }
-            else if(m_lookahead.type==(int)Tok.NUMBER)
+            else if(m_lookahead.type==(int)Tok.CONST)
             {
-                AddOpcode((int)Op.INT,m_lookahead.line,m_lookahead.id);
-                Match((int)Tok.NUMBER);
+                AddOpcode((int)Op.CONST,m_lookahead.line,m_lookahead.id);
+                Match((int)Tok.CONST);
             }
             else if(m_lookahead.type==(int)Tok.OPENPAREN)
             {

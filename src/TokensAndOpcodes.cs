@@ -70,7 +70,7 @@ namespace BrasaTor
 	{
 		END			= (int)TOKEN_ENUM.TK_ENDOFSCRIPT,
 		ID			= (int)TOKEN_ENUM.TK_ID,
-		NUMBER		= (int)TOKEN_ENUM.TK_CONST,
+		CONST		= (int)TOKEN_ENUM.TK_CONST,
 		ADDADD		= (int)TOKEN_ENUM.TK_INC,
 		SUBSUB		= (int)TOKEN_ENUM.TK_DEC,
 		IF			= (int)TOKEN_ENUM.TK_IF,
@@ -101,10 +101,10 @@ namespace BrasaTor
 	// opcodes in the parser's words
 	public enum Op
 	{
-		INT			= (int)OPCODES.OP_PUSH,
+		CONST		= (int)OPCODES.OP_PUSH,
 		PUSH		= (int)OPCODES.OP_GETVAR,
 		POSTORE		= (int)OPCODES.OP_SETVAR,
-		NEQL0		= (int)OPCODES.OP_NOT,
+		NOT			= (int)OPCODES.OP_NOT,
 		UNP			= (int)OPCODES.OP_POS,
 		UNM			= (int)OPCODES.OP_NEG,
 		BINNOT		= (int)OPCODES.OP_COMP,
